@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class MyAudioController : BaseAudioController {
+public class MyAudioController : AudioManager {
     [Header("MainGame")]
     [SerializeField] AudioClip diamondAudio;
 

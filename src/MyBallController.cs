@@ -365,6 +365,17 @@ public class MyBallController : BaseBallScript
         if (!Physics.Raycast(mTrans.position, Vector3.down, out rayHit, 2, 1 << LayerMask.NameToLayer("Ground")))
         {
             mRb.constraints = RigidbodyConstraints.FreezeRotation;
+            // A player that has not grown catches the edge beside the nearest node within 1.5,
+            // as a computer ball does, and climbs back with swipes.
+            if (biggerTimes >= 1) return;
+            GraphNode node = AstarPath.active.GetNearest(mTrans.position, NNConstraint.Default).node;
+            Vector3 disVec = mTrans.position - (Vector3)node.position;
+            disVec.y = 0;
+            if (disVec.magnitude > 1.5f) return;
+            mTrans.position = (Vector3)node.position + Vector3.down * 0.2f + disVec.normalized * 0.6f;
+            mRb.isKinematic = true;
+            mBallStatus = BallStatus.FallEdge;
+            punchTouchScript.StartFallEdgeMode();
         }
         else
         {

@@ -1,0 +1,8 @@
+public enum BallStatus
+{
+    Wander,
+    Chase,
+    Flee,
+    Dizzy,
+    FallEdge,
+}
