@@ -75,7 +75,7 @@ namespace UnityEngine
                 return Math.Abs(d.x) <= s.x && Math.Abs(d.y) <= s.y && Math.Abs(d.z) <= s.z;
             }
             if (isBox) return other.Touches(this);
-            return (other.ClosestPoint(worldCenter) - worldCenter).magnitude <= worldRadius + other.worldRadius;
+            return (other.ClosestPoint(worldCenter) - worldCenter).magnitude <= worldRadius;
         }
 
         /// <summary>Distance along a unit ray to this collider's surface, or -1.</summary>
