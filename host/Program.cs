@@ -22,39 +22,51 @@ public static class Program
             string[] words = line.Trim().Split(' ', 2);
             string rest = words.Length > 1 ? words[1] : "";
             float[] numbers = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(w => float.TryParse(w, out float f) ? f : 0).ToArray();
-            switch (words[0])
+            try
             {
-                case "down":
-                case "move":
-                case "up":
-                    scene.Touch(words[0], numbers.ElementAtOrDefault(0), numbers.ElementAtOrDefault(1));
-                    break;
-                case "wait":
-                    Engine.Run(numbers[0]);
-                    PrintScreen(scene);
-                    break;
-                case "key":
-                    Input.PressKey(Enum.Parse<KeyCode>(rest));
-                    break;
-                case "click":
-                    Find(rest).GetComponent<Button>().onClick.Invoke();
-                    break;
-                case "show":
-                    Show(Find(rest), rest);
-                    break;
-                case "pay":
-                    scene.payPage.gameObject.SetActive(true);
-                    GUILayout.Type(rest);
-                    GUILayout.Press("Call Pay");
-                    Engine.Step();
-                    Console.WriteLine("pay page: " + scene.payPage.LastResponse);
-                    break;
-                case "":
-                    break;
-                default:
-                    Console.WriteLine("unknown command: " + words[0]);
-                    break;
+                Run(scene, words[0], rest, numbers);
             }
+            catch (ArgumentException e)
+            {
+                Console.WriteLine(e.Message);
+            }
+        }
+    }
+
+    static void Run(MainScene scene, string command, string rest, float[] numbers)
+    {
+        switch (command)
+        {
+            case "down":
+            case "move":
+            case "up":
+                scene.Touch(command, numbers.ElementAtOrDefault(0), numbers.ElementAtOrDefault(1));
+                break;
+            case "wait":
+                Engine.Run(numbers[0]);
+                PrintScreen(scene);
+                break;
+            case "key":
+                Input.PressKey(Enum.Parse<KeyCode>(rest));
+                break;
+            case "click":
+                Find(rest).GetComponent<Button>().onClick.Invoke();
+                break;
+            case "show":
+                Show(Find(rest), rest);
+                break;
+            case "pay":
+                scene.payPage.gameObject.SetActive(true);
+                GUILayout.Type(rest);
+                GUILayout.Press("Call Pay");
+                Engine.Step();
+                Console.WriteLine("pay page: " + scene.payPage.LastResponse);
+                break;
+            case "":
+                break;
+            default:
+                Console.WriteLine("unknown command: " + command);
+                break;
         }
     }
 

@@ -17,7 +17,7 @@ namespace UnityEngine
         static int frame;
 
         /// <summary>While set, new components wait for Load before they wake, as in a scene being loaded.</summary>
-        public static bool Building;
+        internal static bool Building;
         /// <summary>Exceptions thrown by the scripts' messages; the engine logs them and goes on.</summary>
         public static readonly List<Exception> Errors = new List<Exception>();
 
@@ -120,7 +120,7 @@ namespace UnityEngine
         }
 
         /// <summary>Calls a message by name, private ones included; a returned IEnumerator runs as a coroutine.</summary>
-        public static void Send(MonoBehaviour b, string message, params object[] args)
+        internal static void Send(MonoBehaviour b, string message, params object[] args)
         {
             Type type = b.GetType();
             if (!messages.TryGetValue((type, message), out MethodInfo method))

@@ -14,7 +14,7 @@ namespace UnityEngine
         public static float fixedDeltaTime => 0.02f;
     }
 
-    public enum KeyCode { None, T }
+    public enum KeyCode { T = 116 }
 
     public static class Input
     {

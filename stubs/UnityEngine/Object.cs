@@ -47,10 +47,6 @@ namespace UnityEngine
         public Transform transform { get; internal set; }
         public string tag { get; set; } = "Untagged";
         public bool activeSelf { get; private set; } = true;
-        /// <summary>Marked by DontDestroyOnLoad.</summary>
-        public bool isKeptOnLoad => keptOnLoad;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name, params Type[] types)
         {

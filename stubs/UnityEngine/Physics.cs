@@ -6,13 +6,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Impulse = 1, VelocityChange = 2 }
 
     [Flags]
     public enum RigidbodyConstraints
     {
-        None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
-        FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezeRotation = 112,
+        FreezePositionY = 4,
+        FreezeRotation = 112,
     }
 
     public class Rigidbody : Component
@@ -20,13 +20,11 @@ namespace UnityEngine
         public Vector3 velocity { get; set; }
         public float mass { get; set; } = 1;
         public bool isKinematic { get; set; }
-        public bool useGravity { get; set; } = true;
         public RigidbodyConstraints constraints { get; set; }
 
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+        public void AddForce(Vector3 force, ForceMode mode)
         {
-            if (mode == ForceMode.Impulse || mode == ForceMode.Force) force /= mass;
-            velocity += mode == ForceMode.Force || mode == ForceMode.Acceleration ? force * Time.fixedDeltaTime : force;
+            velocity += mode == ForceMode.Impulse ? force / mass : force;
         }
 
         public void MovePosition(Vector3 position) => transform.position = position;
@@ -144,7 +142,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
         public Collider collider { get; internal set; }
     }
 
@@ -161,7 +158,7 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public static readonly Vector3 gravity = new Vector3(0, -9.81f, 0);
+        static readonly Vector3 gravity = new Vector3(0, -9.81f, 0);
         internal static HashSet<(Collider, Collider, int, int)> contacts = new HashSet<(Collider, Collider, int, int)>();
         static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
 
@@ -180,7 +177,7 @@ namespace UnityEngine
                 float d = c.Cast(origin, direction);
                 if (d < 0 || d > best) continue;
                 best = d;
-                hitInfo = new RaycastHit { point = origin + direction * d, distance = d, collider = c };
+                hitInfo = new RaycastHit { point = origin + direction * d, collider = c };
             }
             return hitInfo.collider != null;
         }
@@ -192,7 +189,7 @@ namespace UnityEngine
             {
                 if (body.isKinematic) continue;
                 bool frozenY = (body.constraints & RigidbodyConstraints.FreezePositionY) != 0;
-                Vector3 v = body.velocity + (body.useGravity && !frozenY ? gravity * dt : Vector3.zero);
+                Vector3 v = body.velocity + (frozenY ? Vector3.zero : gravity * dt);
                 if (frozenY) v.y = 0;
                 body.velocity = v;
                 body.transform.position += v * dt;
