@@ -96,7 +96,9 @@ public static class Program
         {
             TextMeshPro tag = ball.GetComponentInChildren<TextMeshPro>();
             string label = tag == null ? "" : tag.gameObject.activeSelf ? $" \"{tag.text}\"" : " (name hidden)";
-            Console.WriteLine($"ball {ball.name}{label} at {ball.transform.position} size {ball.transform.localScale.x:0.00} {ball.mBallStatus} grown {ball.biggerTimes}");
+            WeaponTrail trail = ball.GetComponentInChildren<WeaponTrail>();
+            Console.WriteLine($"ball {ball.name}{label} at {ball.transform.position} size {ball.transform.localScale.x:0.00} {ball.mBallStatus} grown {ball.biggerTimes}"
+                + $", hands {ball.GetComponentInChildren<MeshRenderer>().material?.name}, {trail?.name} of {trail?.points.Count} points");
         }
     }
 
