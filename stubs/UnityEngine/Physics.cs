@@ -195,6 +195,7 @@ namespace UnityEngine
                 body.transform.position += v * dt;
                 if (v.y < 0) Rest(body, colliders);
             }
+            List<Rigidbody> bodies = colliders.ConvertAll(c => c.attachedRigidbody);
             HashSet<(Collider, Collider, int, int)> now = new HashSet<(Collider, Collider, int, int)>();
             List<(Collider, Collider, bool)> events = new List<(Collider, Collider, bool)>();
             for (int i = 0; i < colliders.Count; i++)
@@ -202,7 +203,7 @@ namespace UnityEngine
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider a = colliders[i], b = colliders[j];
-                    Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    Rigidbody ra = bodies[i], rb = bodies[j];
                     int la = a.gameObject.layer, lb = b.gameObject.layer;
                     if ((ra == null && rb == null) || ra == rb || ignoredLayers.Contains((Math.Min(la, lb), Math.Max(la, lb))) || !a.Touches(b)) continue;
                     var key = (a, b, a.epoch, b.epoch);
