@@ -12,7 +12,7 @@ public class AudioManager : MonoBehaviour
 		return _instance;
 	}
 
-	void Destroy () {
+	void OnDestroy () {
 		_instance = null;
 	}
 

@@ -106,9 +106,8 @@ public class CommonBallScript : BaseBallScript
         //判断血量回复
         if(healthValue < healthMax && healthRestoreTime > 0)
         {
-            // fixedDeltaTime is used inside Update, so regeneration speed follows the physics
-            // step, not the frame rate.
-            healthRestoreTime -= Time.fixedDeltaTime;
+            // Counted in the frame's own time, so a point comes back every 2 s at any frame rate.
+            healthRestoreTime -= Time.deltaTime;
             if(healthRestoreTime <= Mathf.Epsilon)
             {
                 HeathAddValue();
@@ -229,8 +228,8 @@ public class CommonBallScript : BaseBallScript
             var vec3 = this.nameTextMesh.transform.eulerAngles;
             this.nameTextMesh.transform.eulerAngles = new Vector3(vec3.x, 180f, vec3.z);
             // Undoes the parent's growth so the name keeps its size: after one growth the scale is
-            // 1/1.4, after two 1/1.8.
-            this.nameTextMesh.transform.localScale = new Vector3(-1, 1, -1) * (1f / (1f + biggerTimes * 0.4f));
+            // 1/1.414, after two 1/2.
+            this.nameTextMesh.transform.localScale = new Vector3(-1, 1, -1) * (1f / Mathf.Pow(1.414f, biggerTimes));
             if (!this.nameTextMesh.gameObject.activeSelf) this.nameTextMesh.gameObject.SetActive(true);
         }
         else

@@ -40,7 +40,7 @@ public class MyRandomName {
     }
 
     /// <summary>
-    /// Middle names are built but not appended; the result is a single name.
+    /// Either first, middle and last name, or last, first and middle name, picked at random.
     /// </summary>
     public string Generate(Sex sex, int middle = 0, bool isInital = false) {
         string first = sex == Sex.Male ? Male[rand.Next(Male.Count)] : Female[rand.Next(Female.Count)];
@@ -57,12 +57,14 @@ public class MyRandomName {
         }
 
         var name = new System.Text.StringBuilder();
-        // Next(2) returns 0 or 1, so this branch always runs and the surname is returned.
-        if (rand.Next(2) <= 1) {   //서양식
+        if (rand.Next(2) == 0) {   //서양식
+            name.Append(first + " ");
+            foreach (string m in mid) name.Append(m + " ");
             name.Append(last);
         }    
         else {   //동방식
-            name.Append(first);
+            name.Append(last + " " + first);
+            foreach (string m in mid) name.Append(" " + m);
         }
         return name.ToString();
     }

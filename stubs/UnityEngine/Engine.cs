@@ -14,7 +14,10 @@ namespace UnityEngine
         static readonly List<(Object target, float time)> destroys = new List<(Object, float)>();
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
         const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-        static int frame;
+        static int frame, fixedSteps;
+        static double clock;
+        /// <summary>Frames a second; each frame runs the physics steps of 0.02 s that its time has reached.</summary>
+        public static int FrameRate = 50;
 
         /// <summary>While set, new components wait for Load before they wake, as in a scene being loaded.</summary>
         internal static bool Building;
@@ -30,7 +33,9 @@ namespace UnityEngine
             Physics.contacts.Clear();
             Resources.assets.Clear();
             Input.keys.Clear();
-            frame = 0;
+            frame = fixedSteps = 0;
+            clock = 0;
+            FrameRate = 50;
             Time.time = 0;
             Building = true;
         }
@@ -46,15 +51,19 @@ namespace UnityEngine
             foreach (GameObject go in Roots()) Wake(go);
         }
 
-        /// <summary>Runs one frame of 0.02 s: FixedUpdate, physics, Update, coroutines, LateUpdate, OnGUI, destroys.</summary>
+        /// <summary>Runs one frame: the FixedUpdates and physics steps due, Update, coroutines, LateUpdate, OnGUI, destroys.</summary>
         public static void Step()
         {
             frame++;
-            Time.time = frame * Time.fixedDeltaTime;
-            Time.deltaTime = Time.fixedDeltaTime;
+            clock += 1.0 / FrameRate;
+            Time.time = (float)clock;
+            Time.deltaTime = 1f / FrameRate;
             RunStarts();
-            Broadcast("FixedUpdate");
-            Physics.Simulate(Time.fixedDeltaTime);
+            for (; (fixedSteps + 1) * (double)Time.fixedDeltaTime <= clock + 1e-6; fixedSteps++)
+            {
+                Broadcast("FixedUpdate");
+                Physics.Simulate(Time.fixedDeltaTime);
+            }
             RunStarts();
             Broadcast("Update");
             foreach (var call in invokes.FindAll(i => i.time <= Time.time + 1e-4f))
@@ -83,7 +92,7 @@ namespace UnityEngine
 
         public static void Run(float seconds)
         {
-            for (int i = (int)Math.Round(seconds / Time.fixedDeltaTime); i > 0; i--) Step();
+            for (int i = (int)Math.Round(seconds * FrameRate); i > 0; i--) Step();
         }
 
         /// <summary>Components of type T on active objects in play; enabled ones only when asked.</summary>
