@@ -205,7 +205,7 @@ public class MyBallController : BaseBallScript
             // The knockback scales with the hitter's size: with biggerTimes 2 the impulse is 8 *
             // 1.414^2, about 16.
             int tempBiggerTimes = other.transform.GetComponentInParent<BaseBallScript>().biggerTimes;
-            float tempJudgeScale = Mathf.Pow(1.414f, (float)tempBiggerTimes);
+            float tempJudgeScale = Mathf.Pow(1.414f, tempBiggerTimes);
             Vector3 tempV3 = mTrans.position - other.transform.position;
             tempV3.y = 0f;
             tempV3 = tempV3.normalized;
@@ -387,7 +387,7 @@ public class MyBallController : BaseBallScript
     {
         // Puts the ball back on the nearest A* node, slightly above it, and locks the direction
         // until the next non-zero speed.
-        GraphNode node = AstarPath.active.GetNearest(mTrans.position, NNConstraint.Default).node as GraphNode;
+        GraphNode node = AstarPath.active.GetNearest(mTrans.position, NNConstraint.Default).node;
         mTrans.position = (Vector3)node.position + Vector3.up * 0.2f;
         mRb.isKinematic = false;
         canMove = true;
